@@ -42,6 +42,10 @@ public class UILobby : NetworkBehaviour
         {
             return;
         }
+        if (int.TryParse(LadyCountField.text, out int ladies))
+        {
+            numberOfLadies = ladies;
+        }
         RpcStartGame();
         gameInProgress = true;
     }
@@ -100,6 +104,22 @@ public class UILobby : NetworkBehaviour
                 return;
             }
         }
+    }
+    // Brings the lobby's player cards up to date whenever playerList changes
+    public void HandleLobbyPlayersStateChanged(SyncList<PlayerData>.Operation op, int index, PlayerData oldItem, PlayerData newItem)
+    {
+        for (int i = 0; i < lobbyPlayerCards.Length; i++)
+        {
+            if (i < playerList.Count)
+            {
+                lobbyPlayerCards[i].UpdatePlayerCard(playerList[i]);
+            }
+            else
+            {
+                lobbyPlayerCards[i].DisablePlayerCard();
+            }
+        }
+        startGameButton.interactable = IsEveryoneReady();
     }
     private bool IsEveryoneReady()
     {

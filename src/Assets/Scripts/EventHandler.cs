@@ -1,4 +1,3 @@
-using cakeslice;
 using Mirror;
 using System;
 using System.Collections;

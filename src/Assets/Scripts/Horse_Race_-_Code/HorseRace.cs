@@ -185,7 +185,7 @@ public class HorseRace : NetworkBehaviour
             deckCard.name = cardName; // Set card name to match the name within deck            
             zPos += 0.03f;
 
-            deckCard.GetComponent<Selectable>().NetworkcardName = cardName;
+            deckCard.GetComponent<Selectable>().cardName = cardName;
             deckCard.GetComponent<Selectable>().inDeckPile = true;
             NetworkServer.Spawn(deckCard);
             cardsInDeck.Add(deckCard);

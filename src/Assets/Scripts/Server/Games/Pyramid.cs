@@ -127,7 +127,7 @@ public class Pyramid : NetworkBehaviour
             GameObject card = Instantiate(cardPrefab,new Vector3(-94,44.5f,transform.position.z-increment),Quaternion.identity);
             card.name = s;
             increment += .03f;
-            card.GetComponent<Selectable>().NetworkcardName = s;
+            card.GetComponent<Selectable>().cardName = s;
             card.GetComponent<Selectable>().inDeckPile = true;
             NetworkServer.Spawn(card, playerConn);
             cardsInDeck.Add(card);

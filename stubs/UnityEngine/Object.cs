@@ -544,6 +544,7 @@ namespace UnityEngine
             building++;
             Dictionary<Object, Object> map = new Dictionary<Object, Object>();
             GameObject copy = CopyHierarchy(source, null, map);
+            copy.name = source.name + "(Clone)";
             foreach (KeyValuePair<Object, Object> pair in map)
                 if (pair.Key is Component && !(pair.Key is Transform)) Remap(pair.Value, map);
             building--;

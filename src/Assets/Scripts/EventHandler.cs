@@ -1755,7 +1755,7 @@ public class EventHandler : NetworkBehaviour
         if (allVoted)
         {
             Debug.Log(playerId + " was the last player.");
-            if (agreedCounter >= (snitchPlayerData.Count / 2))
+            if (agreedCounter >= (snitchPlayerData.Count / 2f))
             {
                 Debug.Log("Guilty.");
                 // If more agreeing votes than not -> finish the vote with new information
@@ -1788,6 +1788,7 @@ public class EventHandler : NetworkBehaviour
             //Add statistics manually because the drink gifting method is not used
             statistics.UpdateStats(snitchTargetId, "rulesBroken", snitchRuleAmount);
             statistics.UpdateStats(snitchPlayerId, "timesSnitched", snitchRuleAmount);
+            statistics.UpdateStats(snitchTargetId, "totalDrinks", snitchRuleAmount * ruleBreakDrinks);
             
             // Set string for announcement
             string snitchTargetName = "";

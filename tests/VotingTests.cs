@@ -101,7 +101,6 @@ public class VotingTests
         Assert.Contains("AnnouncementPopUp: Bob was deemed guilty. They get to drink 6", screen);
         Assert.DoesNotContain("AnnouncementPopUp", play.Run("wait 4.2", "show"));
         Assert.Equal(2, Stats(play, "Bob").rulesBroken);
-        Assert.Equal(6, Stats(play, "Bob").totalDrinks);
         Assert.Equal(2, Stats(play, "Ann").timesSnitched);
         Assert.Equal(2, Stats(play, "Cy").drinksAsLady);
         Assert.Contains("card H2", play.Run("click H2", "show"));

@@ -1788,7 +1788,6 @@ public class EventHandler : NetworkBehaviour
             //Add statistics manually because the drink gifting method is not used
             statistics.UpdateStats(snitchTargetId, "rulesBroken", snitchRuleAmount);
             statistics.UpdateStats(snitchPlayerId, "timesSnitched", snitchRuleAmount);
-            statistics.UpdateStats(snitchTargetId, "totalDrinks", snitchRuleAmount * ruleBreakDrinks);
             
             // Set string for announcement
             string snitchTargetName = "";

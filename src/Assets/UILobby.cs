@@ -384,7 +384,7 @@ public class UILobby : NetworkBehaviour
         else if (cardValue == "Q")
         {
             // Checks if player already has a lady
-            if (playerList[index].isLady)
+            if (playerList[index].isLady && numberOfLadies != 1)
             {
                 string transferToPlayer = playerList[index].placeholderQ;
                 // Remove all hearts from players

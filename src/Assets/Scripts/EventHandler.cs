@@ -1470,6 +1470,7 @@ public class EventHandler : NetworkBehaviour
         {
             lobby.LadyGivenToPlayer(playerId, currentPlayerData.playerId, splitlady1);
             splitlady1 = "";
+            firstChosenLady = playerId;
 
             // Notify issuer client to show the window again
             TargetShowWindow(currentConnection, "SplitLadies2", 0, "");
@@ -1501,6 +1502,8 @@ public class EventHandler : NetworkBehaviour
                 losingPlayers.Add(eventPlayerData[i]);
             }
         }
+        // The first chosen is the older lady
+        if (losingPlayers[0].playerId != firstLady) losingPlayers.Reverse();
 
         EventEnded("SplitLadies");
     }

@@ -164,7 +164,7 @@ public static class Game
     static void Join(string name)
     {
         if (name.Length == 0) { Say("join needs a name"); return; }
-        if (peers.ContainsKey(name)) { Say($"{name} has already joined"); return; }
+        if (peers.ContainsKey(name) && PlayerOf(peers[name]) != null) { Say($"{name} has already joined"); return; }
         var client = RemoteClient.Connect();
         if (client == null) { Say($"{name} could not connect"); return; }
         peers[name] = client;

@@ -181,6 +181,7 @@ public class EventHandler : NetworkBehaviour
         currentplayerEventData = eventPlayerData.Find(i => i.playerId == currentPlayerData.playerId);
 
         // Get connection for Player and non-Player instances
+        otherPlayerConns.Clear();
         foreach (GameObject player in players)
         {
 
@@ -413,7 +414,6 @@ public class EventHandler : NetworkBehaviour
                 StartCoroutine(ShowEventAnnouncement(objectId, announcementText, callbackAction));
                 break;
         }
-        otherPlayerConns.Clear();
     }
 
     private void AssignCardToPlayer(string cardValue, int currentPlayer, string cardName, uint cardId, GameObject currentPlayerGameObj)

@@ -246,7 +246,6 @@ public class ViewManager : MonoBehaviour
 
         eventHandler.ChooseCategory(text);
         inputWindow.GetComponent<InputHelper>().clearInput();
-        textInputWindow.GetComponentInChildren<Button>().onClick.RemoveAllListeners();
     }
 
     public void SubmitAnswer()
@@ -477,6 +476,12 @@ public class ViewManager : MonoBehaviour
         BustButton.SetActive(false);
         announcementPopUp.SetActive(false);
         eventResultsScreen.transform.GetChild(0).gameObject.GetComponent<Text>().text = lastPlayerName + " was busted for the answer: " + lastAnswer;
+        // Clear the answers of an earlier bust
+        foreach (Transform oldAnswer in resultScrollView.transform)
+        {
+            Destroy(oldAnswer.gameObject);
+        }
+        categoryListHeight = -30.0f;
         if (answerList.Count > 0)
         {
             foreach (string answer in answerList)

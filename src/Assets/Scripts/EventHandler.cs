@@ -1534,6 +1534,7 @@ public class EventHandler : NetworkBehaviour
     {
         RpcCancelCountdown();
         timerActive = false;
+        currentTime = 0;
     }
 
     [ClientRpc]
@@ -1563,6 +1564,8 @@ public class EventHandler : NetworkBehaviour
     [Server]
     public void WaterfallTurnEnded(uint playerId)
     {
+        RpcWaterfallTurnEnded(playerId);
+
         // Check if current waterfall went through everyone
         waterfallPlayersLeft -= 1;
         if (waterfallPlayersLeft <= 0)
@@ -1580,8 +1583,6 @@ public class EventHandler : NetworkBehaviour
 
             TargetWaterfallNextPlayer(nextPlayerNetConn);
         }
-
-        RpcWaterfallTurnEnded(playerId);
     }
 
     [Server]

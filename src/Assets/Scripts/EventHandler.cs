@@ -181,6 +181,7 @@ public class EventHandler : NetworkBehaviour
         currentplayerEventData = eventPlayerData.Find(i => i.playerId == currentPlayerData.playerId);
 
         // Get connection for Player and non-Player instances
+        otherPlayerConns.Clear();
         foreach (GameObject player in players)
         {
 
@@ -413,7 +414,6 @@ public class EventHandler : NetworkBehaviour
                 StartCoroutine(ShowEventAnnouncement(objectId, announcementText, callbackAction));
                 break;
         }
-        otherPlayerConns.Clear();
     }
 
     private void AssignCardToPlayer(string cardValue, int currentPlayer, string cardName, uint cardId, GameObject currentPlayerGameObj)
@@ -1537,6 +1537,7 @@ public class EventHandler : NetworkBehaviour
     {
         RpcCancelCountdown();
         timerActive = false;
+        currentTime = 0;
     }
 
     [ClientRpc]
@@ -1566,6 +1567,8 @@ public class EventHandler : NetworkBehaviour
     [Server]
     public void WaterfallTurnEnded(uint playerId)
     {
+        RpcWaterfallTurnEnded(playerId);
+
         // Check if current waterfall went through everyone
         waterfallPlayersLeft -= 1;
         if (waterfallPlayersLeft <= 0)
@@ -1583,8 +1586,6 @@ public class EventHandler : NetworkBehaviour
 
             TargetWaterfallNextPlayer(nextPlayerNetConn);
         }
-
-        RpcWaterfallTurnEnded(playerId);
     }
 
     [Server]

@@ -70,12 +70,12 @@ public class CategoriesTests
     }
 
     [Fact]
-    public void AFailedBustMakesTheBusterDrinkAndALaterBustListsOnlyItsOwnAnswers()
+    public void ABustWithLessThanHalfAgreeingMakesTheBusterDrinkAndALaterBustListsOnlyItsOwnAnswers()
     {
         Play play = Six("Ann");
         play.Run("type InputField Cars", "click SubmitButton", "type InputField Saab", "click SubmitButton", "as Bob CmdGiveAnswer Audi");
 
-        string ended = play.Run("as Cy CmdBustPlayer", "click DisagreeButton", "as Bob CmdBustAgree false", "as Cy CmdBustAgree false", "show");
+        string ended = play.Run("as Cy CmdBustPlayer", "click DisagreeButton", "as Bob CmdBustAgree false", "as Cy CmdBustAgree true", "show");
         Assert.Contains("AnnouncementPopUp: Cy could not keep it up and gets to drink 3", ended);
 
         play.Turn("Bob");

@@ -1444,7 +1444,7 @@ public class EventHandler : NetworkBehaviour
         // Check if event needs to be ended
         if (everyoneSubmitted)
         {
-            if (agreeCounter >= (eventPlayerData.Count / 2))
+            if (agreeCounter >= (eventPlayerData.Count / 2f))
             {
                 losingPlayers.Add(lastPlayer);
                 EventEnded("Categories");

@@ -59,7 +59,6 @@ namespace Mirror
         public NetworkConnectionToClient connectionToClient { get { return netIdentity.connectionToClient; } }
         public int ComponentIndex { get { return Array.IndexOf(netIdentity.NetworkBehaviours, this); } }
 
-        public virtual void OnStartServer() { }
         public virtual void OnStartClient() { }
     }
 
@@ -84,7 +83,6 @@ namespace Mirror
             identity.connectionToClient = ownerConnection as NetworkConnectionToClient;
             spawned[identity.netId] = identity;
             NetworkClient.spawned[identity.netId] = identity;
-            foreach (NetworkBehaviour behaviour in identity.NetworkBehaviours) Engine.Call(behaviour.OnStartServer);
             foreach (NetworkBehaviour behaviour in identity.NetworkBehaviours) Engine.Call(behaviour.OnStartClient);
         }
 

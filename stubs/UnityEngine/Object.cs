@@ -148,13 +148,6 @@ namespace UnityEngine
             return default(T);
         }
 
-        public Component GetComponent(Type type)
-        {
-            foreach (Component c in components)
-                if (type.IsInstanceOfType(c) && !c.destroyed) return c;
-            return null;
-        }
-
         public Component GetComponent(string type)
         {
             foreach (Component c in components)
@@ -242,20 +235,6 @@ namespace UnityEngine
         {
             foreach (Coroutine c in Engine.coroutines)
                 if (c.owner == this && c.method == methodName) c.stopped = true;
-        }
-
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (Coroutine c in Engine.coroutines)
-                if (c.owner == this && c.routine == routine) c.stopped = true;
-        }
-
-        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.stopped = true; }
-
-        public void StopAllCoroutines()
-        {
-            foreach (Coroutine c in Engine.coroutines)
-                if (c.owner == this) c.stopped = true;
         }
 
         public static void print(object message) { Debug.Log(message); }

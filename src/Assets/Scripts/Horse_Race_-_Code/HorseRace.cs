@@ -284,6 +284,7 @@ public class HorseRace : NetworkBehaviour
         yield return new WaitForSeconds(2);
         RpcMoveOutOfRaceScene();
         announcements.MakeAnnouncement("RaceResults", announcementText);
+        yield return new WaitForSeconds(2); // the winner is shown before the results replace it
         eventHandler.raceEndedResults(cardSuit);
         StopCoroutine("EndRaceEvent");
     }

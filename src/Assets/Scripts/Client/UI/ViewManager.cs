@@ -322,7 +322,7 @@ public class ViewManager : MonoBehaviour
         }
         HideWindow();
         FindObjectOfType<EventHandler>().PlaceBets(suit);
-        timerActive = false;
+        ResetTimer();
     }  
 
 

@@ -49,40 +49,16 @@ public static class Scenes
         Prefab(player);
 
         // Cards
-        card = new GameObject("Card") { tag = "Card" };
-        card.AddComponent<NetworkIdentity>();
-        var cs = card.AddComponent<Selectable>();
-        var cr = card.AddComponent<SpriteRenderer>();
-        CardCollider(card);
-        var us = card.AddComponent<updateSprite>();
-        us.cardBack = cardBack;
-        Set(us, "spriteRenderer", cr);
-        Set(us, "selectable", cs);
+        card = Card<updateSprite>("Card");
         card.AddComponent<DragNDrop>();
         card.AddComponent<Maneeri>();
         Prefab(card);
 
-        raceCard = new GameObject("RaceCard") { tag = "RaceCard" };
-        raceCard.AddComponent<NetworkIdentity>();
-        cs = raceCard.AddComponent<Selectable>();
-        cr = raceCard.AddComponent<SpriteRenderer>();
-        CardCollider(raceCard);
-        var hr = raceCard.AddComponent<HorseCardRenderer>();
-        hr.cardBack = cardBack;
-        Set(hr, "spriteRenderer", cr);
-        Set(hr, "selectable", cs);
+        raceCard = Card<HorseCardRenderer>("RaceCard");
         raceCard.AddComponent<UserInput>();
         Prefab(raceCard);
 
-        pyramidCard = new GameObject("PyramidCard") { tag = "PyramidCard" };
-        pyramidCard.AddComponent<NetworkIdentity>();
-        cs = pyramidCard.AddComponent<Selectable>();
-        cr = pyramidCard.AddComponent<SpriteRenderer>();
-        CardCollider(pyramidCard);
-        us = pyramidCard.AddComponent<updateSprite>();
-        us.cardBack = cardBack;
-        Set(us, "spriteRenderer", cr);
-        Set(us, "selectable", cs);
+        pyramidCard = Card<updateSprite>("PyramidCard");
         pyramidCard.AddComponent<PyramidCardLogic>();
         pyramidCard.AddComponent<Halo>().enabled = false;
         Prefab(pyramidCard);
@@ -124,9 +100,19 @@ public static class Scenes
         Prefab(waterfallPlayerItem);
     }
 
-    static void CardCollider(GameObject go)
+    // A card tagged with its name: the renderer script T shows its back or its face
+    static GameObject Card<T>(string name) where T : MonoBehaviour, new()
     {
+        var go = new GameObject(name) { tag = name };
+        go.AddComponent<NetworkIdentity>();
+        var selectable = go.AddComponent<Selectable>();
+        var spriteRenderer = go.AddComponent<SpriteRenderer>();
         go.AddComponent<BoxCollider2D>().size = new Vector2(1.6f, 2.4f);
+        var renderer = go.AddComponent<T>();
+        Set(renderer, "cardBack", cardBack);
+        Set(renderer, "spriteRenderer", spriteRenderer);
+        Set(renderer, "selectable", selectable);
+        return go;
     }
 
     // ---- MainMenu (the offline scene)

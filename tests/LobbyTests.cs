@@ -22,12 +22,12 @@ public class LobbyTests
     public void JoinWithNoHostThereSaysSoAndTheMenuComesBack()
     {
         Play play = new Play();
-        Assert.Contains("windows open: NameAlert", play.Run("type IPInput 10.0.0.5", "click JoinButton", "show"));
+        Assert.Contains("windows open: NameAlert", play.Run("type IPInput 127.0.0.1", "click JoinButton", "show"));
 
         string log = play.Run("click CloseButton", "type NameInput Bob", "click JoinButton", "wait 0.1");
 
-        Assert.Equal("10.0.0.5", NetworkManager.singleton.networkAddress);
-        Assert.Contains("failed to connect to 10.0.0.5", log);
+        Assert.Equal("127.0.0.1", NetworkManager.singleton.networkAddress);
+        Assert.Contains("failed to connect to 127.0.0.1", log);
         Assert.Contains("PlayerCard1/PlayerName: Bob", play.Run("click HostButton", "wait 0.1", "show"));
     }
 

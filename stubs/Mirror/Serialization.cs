@@ -16,14 +16,12 @@ namespace Mirror
         byte[] buffer = new byte[1500];
         public int Position;
 
-        public void Reset() => Position = 0;
         public byte[] ToArray()
         {
             byte[] data = new byte[Position];
             Array.Copy(buffer, data, Position);
             return data;
         }
-        public ArraySegment<byte> ToArraySegment() => new ArraySegment<byte>(buffer, 0, Position);
 
         internal Span<byte> Take(int count)
         {

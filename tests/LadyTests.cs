@@ -80,6 +80,7 @@ public class LadyTests
         Flip(play, "Cy", "HQ");
 
         Assert.Contains("SelectPlayerWindow/HeaderText: Pick the first lady!", Flip(play, "Cy", "DQ") + play.Show());
+        Assert.DoesNotContain("starting event", play.Run("as Bob CmdFlipCard @D2")); // no flip until the split is done
         Assert.Contains("SelectPlayerWindow/HeaderText: Pick the second lady!", play.Run("as Cy CmdChooseLady @Bob", "show"));
         string screen = play.Run("as Cy CmdChooseLady @Ann", "players", "show");
 

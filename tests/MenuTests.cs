@@ -1,3 +1,4 @@
+using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -13,6 +14,24 @@ public class MenuTests
 
         Assert.Contains("StartMenu/NameInput/Text: Ann", screen);
         Assert.DoesNotContain("LobbyPanel", screen);
+    }
+
+    [Fact]
+    public void NextRunOpensWithTheNameSavedInTheLastRun()
+    {
+        PlayerPrefs.FileName = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+        try
+        {
+            new Play().Run("type NameInput Ann", "click HostButton", "wait 0.1");
+
+            Assert.Contains("StartMenu/NameInput/Text: Ann", new Play().Show());
+        }
+        finally
+        {
+            File.Delete(PlayerPrefs.FileName);
+            PlayerPrefs.FileName = null;
+        }
+        Assert.DoesNotContain("NameInput/Text: Ann", new Play().Show());
     }
 
     [Fact]

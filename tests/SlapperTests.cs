@@ -60,15 +60,23 @@ public class SlapperTests
         // Someone else's click starts nothing, the host's nor a peer's
         Assert.DoesNotContain("SlapButton", play.Run("click H8", "as Bob CmdManeeriClicked H8 @H8", "show"));
 
-        // Between turns Cy uses it: a slapper for all
+        // While Ann picks who drinks for her A, Cy uses it: a slapper for all
+        Flip(play, "Ann", "HA");
         Assert.Contains("SlapButton", play.Run("as Cy CmdManeeriClicked H8 @H8", "show"));
-        string screen = play.Run("as Cy CmdSlapperCompleted", "click SlapButton", "as Bob CmdSlapperCompleted", "show");
+        string screen = play.Run("as Cy CmdSlapperCompleted", "click SlapButton", "as Bob CmdSlapperCompleted", "show", "players");
 
         Assert.Contains("AnnouncementPopUp: Bob was the slowest. Drink 3", screen);
         Assert.Contains("card H8 at (-27.05, 19.54)", screen);
         Assert.True(card.GetComponent<Selectable>().inDiscardPile);
         Assert.False(card.GetComponent<Maneeri>().cardInPlaceholder);
         Assert.Equal(51, lady.cardsLeftInDeck);
+
+        // It took no turn: the A still holds the deck and Ann's turn ends once she has picked
+        Assert.Contains("Ann netId 2 ready yes lady no slapper cards - <- turn", screen);
+        Assert.DoesNotContain("starting event", play.Run("as Bob CmdFlipCard @D2"));
+        screen = play.Run("click Cy", "players");
+        Assert.Contains("Bob netId 3 ready yes lady no slapper cards - <- turn", screen);
+        Assert.Equal(50, lady.cardsLeftInDeck);
     }
 
     [Fact]

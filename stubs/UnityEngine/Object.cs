@@ -353,7 +353,7 @@ namespace UnityEngine
             frame = 0;
             Time.deltaTime = 0;
             SceneManagement.SceneManager.Reset();
-            PlayerPrefs.values.Clear();
+            PlayerPrefs.Load();
             Input.mousePosition = Vector3.zero;
             Input.buttons.Clear();
         }

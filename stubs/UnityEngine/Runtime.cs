@@ -24,9 +24,26 @@ namespace UnityEngine
 
     public static class PlayerPrefs
     {
+        // Where they are kept between runs, as Unity keeps them; with none they are kept in memory only
+        public static string FileName;
         internal static Dictionary<string, string> values = new Dictionary<string, string>();
         public static string GetString(string key, string defaultValue = "") { return values.TryGetValue(key, out string v) ? v : defaultValue; }
-        public static void SetString(string key, string value) { values[key] = value; }
+
+        public static void SetString(string key, string value)
+        {
+            values[key] = value;
+            if (FileName == null) return;
+            System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(System.IO.Path.GetFullPath(FileName)));
+            System.IO.File.WriteAllText(FileName, System.Text.Json.JsonSerializer.Serialize(values));
+        }
+
+        // Back to the values last kept, if any
+        internal static void Load()
+        {
+            values.Clear();
+            if (FileName != null && System.IO.File.Exists(FileName))
+                values = System.Text.Json.JsonSerializer.Deserialize<Dictionary<string, string>>(System.IO.File.ReadAllText(FileName));
+        }
     }
 
     public static class Resources

@@ -396,7 +396,6 @@ public class EventHandler : NetworkBehaviour
                 callbackAction = () =>
                 {
                     AssignCardToPlayer(cardValue, currentPlayer, cardName, card.GetComponent<NetworkIdentity>().netId, currentPlayerGameObj);
-                    eventInProgress = false;
                 };
                 Debug.Log("starting coroutine");
 
@@ -709,16 +708,15 @@ public class EventHandler : NetworkBehaviour
     // Handles setting next player and sending turn processing correctly -- Latest card has to remain until next event is satisfied
     private void ProcessTurnEnd()
     {
-        theLady.SetNextPlayer();
-
         if (!maneeriSlapper)
         {
+            theLady.SetNextPlayer();
             theLady.cardsLeftInDeck -= 1;
+            eventInProgress = false;
         }
 
         // Default slapper information clearing
         maneeriSlapper = false;
-        eventInProgress = false;
 
         // Check if finished to finish the game in client view
         if (theLady.cardsLeftInDeck == 0)

@@ -80,6 +80,20 @@ public class SlapperTests
     }
 
     [Fact]
+    public void EightUsedDuringAFoursSlapperEndsWithItsTurn()
+    {
+        Play play = new Play().Table("Bob", "Cy");
+        Flip(play, "Cy", "H8");
+        Flip(play, "Ann", "H4");
+
+        string screen = play.Run("as Cy CmdManeeriClicked H8 @H8", "as Cy CmdSlapperCompleted", "click SlapButton", "as Bob CmdSlapperCompleted", "players");
+
+        Assert.Contains("Bob netId 3 ready yes lady no slapper cards - <- turn", screen);
+        Assert.Equal(50, play.Find<TheLadyScript>().cardsLeftInDeck);
+        Assert.Contains("starting event for card: D2", play.Run("as Bob CmdFlipCard @D2"));
+    }
+
+    [Fact]
     public void TheHostsOwnEightStartsTheSlapperWithAClick()
     {
         Play play = new Play().Table("Bob", "Cy");

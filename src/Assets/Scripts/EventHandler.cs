@@ -708,7 +708,8 @@ public class EventHandler : NetworkBehaviour
     // Handles setting next player and sending turn processing correctly -- Latest card has to remain until next event is satisfied
     private void ProcessTurnEnd()
     {
-        if (!maneeriSlapper)
+        // A slapper card's slapper takes no turn, unless it shared a 4's slapper
+        if (!maneeriSlapper || cardValue == "4" && eventInProgress)
         {
             theLady.SetNextPlayer();
             theLady.cardsLeftInDeck -= 1;

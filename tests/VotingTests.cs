@@ -47,6 +47,7 @@ public class VotingTests
         Assert.Contains("AnnouncementPopUp: Bob,\\nyou received the most votes. Drink 3", screen);
         Assert.Contains("AnnouncementTextWindow: You received the most votes. Drink 3", screen);
         Assert.Equal(3, Stats(play, "Bob").totalDrinks);
+        Assert.Equal(2, Stats(play, "Bob").votesReceived);
     }
 
     [Fact]

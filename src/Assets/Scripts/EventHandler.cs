@@ -1096,6 +1096,7 @@ public class EventHandler : NetworkBehaviour
         
         // Update voted for statistic
         statistics.UpdateInteractions(playerId, targetId, "giveVotes", 1);
+        statistics.UpdateStats(targetId, "votesReceived", 1);
 
         for (int i = 0; i < eventPlayerData.Count; i++)
         {

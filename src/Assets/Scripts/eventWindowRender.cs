@@ -5,11 +5,11 @@ using UnityEngine.UI;
 public class eventWindowRender : MonoBehaviour
 {
     private string header;
-    private string HeaderText;
+    private Text HeaderText;
 
     void Start()
     {
-        HeaderText = GameObject.Find("SelectPlayerWindow").GetComponentInChildren<Text>().text;
+        HeaderText = GameObject.Find("SelectPlayerWindow").GetComponentInChildren<Text>();
     }
 
     public void updateText(string eventType, int amount)
@@ -19,7 +19,7 @@ public class eventWindowRender : MonoBehaviour
             header = "Give " + amount.ToString() + " drinks to a player.";
         }
 
-        HeaderText = header;
+        HeaderText.text = header;
 
     }
 

@@ -3,13 +3,13 @@ using UnityEngine.UI;
 
 public class playerSelectButton : MonoBehaviour
 {
-    public string PlayerName;
-    public int PlayerId;
+    public string PlayerName = "Robin";
+    public int PlayerId = 1;
 
     // Start is called before the first frame update
     void Start()
     {
-        setPlayer(1, "Robin");
+        setPlayer(PlayerId, PlayerName);
     }
 
     // Update is called once per frame
@@ -20,7 +20,8 @@ public class playerSelectButton : MonoBehaviour
 
     public void setPlayer(int id, string name)
     {
-        
+        PlayerId = id;
+        PlayerName = name;
         GetComponentInChildren<Text>().text = name;
     }
 }

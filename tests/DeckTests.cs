@@ -102,6 +102,11 @@ public class DeckTests
         Assert.Equal(3, stats.Single(s => s.playerName == "Ann").drinksGiven);
         Assert.Equal(3, stats.Single(s => s.playerName == "Cy").drinksReceived);
         Assert.Equal(3, stats.Single(s => s.playerName == "Cy").totalDrinks);
+
+        // After Bob leaves, the next window has a button each for the players left, and none of the last window
+        play.Turn("Ann");
+        screen = play.Run("leave Bob", "click SA", "wait 4.1", "show");
+        Assert.Equal(new[] { "Ann", "Cy", "Random" }, screen.Split('\n').Where(l => l.StartsWith("EventCanvas/SelectPlayerWindow/PlayerButton(Clone)/Text: ")).Select(l => l.Substring(l.IndexOf(": ") + 2)));
     }
 
     [Fact]

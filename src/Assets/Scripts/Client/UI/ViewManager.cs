@@ -337,6 +337,11 @@ public class ViewManager : MonoBehaviour
 
         localPlayerList = lobby.getPlayerList(); // Retrieve the playerList from uilobby
         Vector2 buttonPosition = new Vector2(0,0);
+        // Clear the buttons of an earlier window
+        foreach (Transform oldButton in playerSelectWindow.transform)
+        {
+            if (oldButton.name == buttonPrefab.name + "(Clone)") Destroy(oldButton.gameObject);
+        }
 
         // This for loop creates a button with the player name as header that has the server request added to onclick
         for (int i = 0; i < localPlayerList.Count; i++) { 

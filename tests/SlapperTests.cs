@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Jobs 14 (a 4, slapper) and 17 (an 8, slapper card), played by Ann (host), Bob and Cy (peers)
+// A 4 (slapper) and an 8 (slapper card), played by Ann (host), Bob and Cy (peers)
 public class SlapperTests
 {
     static readonly Vector2[] SlapPlaces = {

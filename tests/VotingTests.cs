@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Jobs 20 (a J, voting), 22 (a K, king's rule) and 23 (snitching), played by Ann (host), Bob and Cy (peers)
+// A J (voting), a K (king's rule) and snitching, played by Ann (host), Bob and Cy (peers)
 public class VotingTests
 {
     // Flips a card for the host and lets its announcement run

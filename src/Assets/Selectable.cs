@@ -15,7 +15,7 @@ public class Selectable : NetworkBehaviour
         if (CompareTag("Card") || CompareTag("RaceCard") || CompareTag("PyramidCard"))
         {
             suit = cardName[0].ToString();
-            valueString = cardName.ToString().Remove(0, 1);
+            valueString = cardName.Remove(0, 1);
         }
     }
 

@@ -67,9 +67,9 @@ public class Statistics : MonoBehaviour
                                 interactions = playerStatList[i].interactions, mostVotesFrom = playerStatList[i].mostVotesFrom, mostDrinksFrom = playerStatList[i].mostDrinksFrom, mostVotesTo = playerStatList[i].mostVotesTo, mostDrinksTo = playerStatList[i].mostDrinksTo };
                         break;
                     case "votesReceived":
-                        playerStatList[i] = new PlayerStats { playerName = playerStatList[i].playerName, playerId = playerStatList[i].playerId, title = playerStatList[i].title, totalDrinks = playerStatList[i].totalDrinks, drinksGiven = playerStatList[i].drinksGiven, drinksReceived = playerStatList[i].drinksReceived, drinksAsLady = playerStatList[i].drinksAsLady, 
-                                roundsAsLady = playerStatList[i].roundsAsLady, rulesBroken = playerStatList[i].rulesBroken, timesSnitched = playerStatList[i].timesSnitched, votesReceived = playerStatList[i].votesReceived + valueAdded, nemesis = playerStatList[i].nemesis, target = playerStatList[i].target, 
-                                interactions = playerStatList[i].interactions, mostVotesFrom = playerStatList[i].mostVotesFrom, mostDrinksFrom = playerStatList[i].mostDrinksFrom, mostVotesTo = playerStatList[i].mostVotesTo, mostDrinksTo = playerStatList[i].mostDrinksTo };
+                        PlayerStats stats = playerStatList[i];
+                        stats.votesReceived += valueAdded;
+                        playerStatList[i] = stats;
                         break;
                 }
             }

@@ -82,5 +82,6 @@ public class CategoriesTests
         string busted = play.Run("click D6", "wait 4.2", "as Bob CmdChooseCategory Fruit", "as Bob CmdGiveAnswer apple", "as Cy CmdBustPlayer", "show");
         Assert.Contains("ResultScrollView/CategoryText(Clone): apple", busted);
         Assert.Single(Regex.Matches(busted, "ResultScrollView/CategoryText"));
+        Assert.Equal(35f, UnityEngine.GameObject.Find("ResultScrollView").GetComponent<UnityEngine.RectTransform>().sizeDelta.y);
     }
 }

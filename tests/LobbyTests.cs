@@ -146,6 +146,7 @@ public class LobbyTests
 
         screen = play.Run("click StartGameButton", "wait 2.5", "click QuitGameButton", "wait 0.1", "show");
         Assert.Contains("StartMenu/HostButton", screen);
+        Assert.DoesNotContain("Exception", screen);
         Assert.Null(play.Find<UILobby>());
         Assert.False(NetworkServer.active);
         Assert.Empty(Object.FindObjectsOfType<PlayerManager>());

@@ -123,5 +123,17 @@ public class PyramidTests
         Assert.DoesNotContain(GameObject.FindGameObjectsWithTag("PyramidCard"), c => c.GetComponent<Selectable>().faceUp);
         Assert.Contains("PyramidControls", Windows(Pick(play, 15)));
         Assert.True(Lit(At(play, 15)));
+
+        // Wrong until the refill cards run out: the pyramid ends there and no card is dealt into it after
+        Guess(play, "Ann", 15, false);
+        for (int i = 1; i < 37; i++)
+        {
+            play.Run("wait 1");
+            Pick(play, 15);
+            Guess(play, "Ann", 15, false);
+        }
+        GameObject last = At(play, 15);
+        Assert.Contains("AnnouncementPopUp: Ann earned 37 drinks. R.I.P.", play.Run("wait 1", "show"));
+        Assert.Equal(last, At(play, 15));
     }
 }

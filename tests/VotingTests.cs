@@ -105,6 +105,11 @@ public class VotingTests
         Assert.Equal(2, Stats(play, "Ann").timesSnitched);
         Assert.Equal(2, Stats(play, "Cy").drinksAsLady);
         Assert.Contains("card H2", play.Run("click H2", "show"));
+
+        // A vote passing while the 2 is announced leaves its drinker, and the vote's timer leaves the 2's result open
+        Snitch(play, "Cy", "Rule 1", "1");
+        screen = play.Run("click YesButton", "as Bob CmdSnitchVote true", "as Cy CmdSnitchVote true", "wait 4.2", "show");
+        Assert.Contains("AnnouncementPopUp: Bob gets to drink 3", screen);
     }
 
     [Fact]

@@ -13,6 +13,8 @@ public class Spawner : NetworkBehaviour
 
     private void OnEnable() { SceneManager.sceneLoaded += OnSceneLoaded; }
 
+    private void OnDisable() { SceneManager.sceneLoaded -= OnSceneLoaded; }
+
     [Server] public void SpawnScriptObjects()
     {
         GameObject instance = Instantiate(theLadyPrefab, new Vector3(0, 0, 0), Quaternion.identity);

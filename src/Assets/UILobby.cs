@@ -68,6 +68,11 @@ public class UILobby : NetworkBehaviour
         // This is to do things when the scene is finished loading
         SceneManager.sceneLoaded += OnSceneLoaded;
     }
+    // Stops doing things on scene loads once the lobby is gone
+    private void OnDestroy()
+    {
+        SceneManager.sceneLoaded -= OnSceneLoaded;
+    }
     // Calls the LobbyPlayerCard that pressed the button
     public void ToggleReady()
     {

@@ -222,7 +222,7 @@ namespace UnityEngine
             {
                 if (isEnabled == value) return;
                 isEnabled = value;
-                if (value && awoken && gameObject.activeInHierarchy) Engine.Send(this, "OnEnable");
+                if (awoken && gameObject.activeInHierarchy) Engine.Send(this, value ? "OnEnable" : "OnDisable");
             }
         }
     }
@@ -235,6 +235,12 @@ namespace UnityEngine
         {
             foreach (Coroutine c in Engine.coroutines)
                 if (c.owner == this && c.method == methodName) c.stopped = true;
+        }
+
+        public void StopAllCoroutines()
+        {
+            foreach (Coroutine c in Engine.coroutines)
+                if (c.owner == this) c.stopped = true;
         }
 
         public static void print(object message) { Debug.Log(message); }
@@ -369,6 +375,7 @@ namespace UnityEngine
         public static void RunFrame(float deltaTime)
         {
             frame++;
+            ProcessDestroys(); // those asked for between frames, as Unity ends the frame they were asked in
             SceneManagement.SceneManager.LoadPending();
             Time.deltaTime = deltaTime;
             time += deltaTime;
@@ -507,7 +514,11 @@ namespace UnityEngine
             if (go.destroyed) return;
             foreach (Transform child in go.transform.children.ToArray()) DestroyNow(child.gameObject);
             foreach (Component c in go.components.ToArray())
-                if (c is Behaviour b && b.awoken) Send(c, "OnDestroy");
+                if (c is Behaviour b && b.awoken)
+                {
+                    if (b.enabled && go.activeInHierarchy) Send(c, "OnDisable");
+                    Send(c, "OnDestroy");
+                }
             foreach (Component c in go.components) c.destroyed = true;
             go.destroyed = true;
             Transform parent = go.transform.parent;

@@ -80,6 +80,8 @@ public class Announcements : NetworkBehaviour
             viewManager = FindObjectOfType<ViewManager>();
         }
 
+        // A newer announcement is not closed by an earlier one's timer
+        StopAllCoroutines();
         viewManager.cardDisplay.SetActive(false);
         viewManager.ShowAnnouncement("popup", text);
     }

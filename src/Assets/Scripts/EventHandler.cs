@@ -1796,6 +1796,10 @@ public class EventHandler : NetworkBehaviour
             // Set string for announcement
             string snitchTargetName = "";
 
+            // Set aside the losers of an event in progress
+            List<EventPlayerInfo> eventLosers = new List<EventPlayerInfo>(losingPlayers);
+            losingPlayers.Clear();
+
             // Assign target a losing role to drink
             foreach (EventPlayerInfo i in eventPlayerData)
             {
@@ -1809,8 +1813,9 @@ public class EventHandler : NetworkBehaviour
             // Lady drinks
             AssignLadyDrinks(true, ruleBreakDrinks, false);
 
-            // Clear list contents
+            // Clear list contents and give the event in progress its losers back
             losingPlayers.Clear();
+            losingPlayers.AddRange(eventLosers);
 
             // Create client network connection variable for announcements
             NetworkConnection clientConnection = null;

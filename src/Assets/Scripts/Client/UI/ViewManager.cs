@@ -485,6 +485,7 @@ public class ViewManager : MonoBehaviour
         foreach (Transform oldAnswer in resultScrollView.transform)
         {
             Destroy(oldAnswer.gameObject);
+            resultScrollView.GetComponent<RectTransform>().sizeDelta -= new Vector2(0f, 35f);
         }
         categoryListHeight = -30.0f;
         if (answerList.Count > 0)

@@ -382,6 +382,7 @@ public class Pyramid : NetworkBehaviour
                 {
                     eventHandler.EventEnded("Pyramid",pyramidDrinks,"");
                     RpcEndEvent();
+                    return;
                 }
                 timerActive = true;
             }
@@ -407,6 +408,7 @@ public class Pyramid : NetworkBehaviour
                 {
                     eventHandler.EventEnded("Pyramid",pyramidDrinks,"");
                     RpcEndEvent();
+                    return;
                 }
                 timerActive = true;
             }

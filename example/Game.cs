@@ -165,6 +165,7 @@ public static class Game
     {
         if (name.Length == 0) { Say("join needs a name"); return; }
         if (peers.ContainsKey(name) && PlayerOf(peers[name]) != null) { Say($"{name} has already joined"); return; }
+        if (peers.TryGetValue(name, out var earlier)) earlier.Disconnect();
         var client = RemoteClient.Connect();
         if (client == null) { Say($"{name} could not connect"); return; }
         peers[name] = client;
